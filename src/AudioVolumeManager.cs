@@ -26,7 +26,7 @@ public class AudioVolumeManager : MonoBehaviour
     public int LinearToPosition(float theLinearPosition)
     {
         // Inverse of SetAudioVolume: linear 0 gives 0, linear 1 gives 1000, linear 0.1 gives about
-        // 382.
+        // 520.
         return Mathf.RoundToInt(Mathf.Log(theLinearPosition * 100 + 1, 101) * 1000);
     }
 

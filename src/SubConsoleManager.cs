@@ -106,9 +106,9 @@ public class SubConsoleManager : MonoBehaviour
     {
         itsPlayerCountDropdown.interactable = true;
         for (var i = 0; i < 5; i++) itsPlayerTypeDropdown[i].interactable = true;
-        // Clears the highlight but leaves itsCurrentPlayer set, so a later SetPlayer with the same
-        // index does not highlight it again.
-        if (0 <= itsCurrentPlayer) itsPlayerPanelImage[itsCurrentPlayer].color = itsNormalColor;
+        // Clears the highlight and forgets the current player, so that SetPlayer at the next start
+        // highlights its first player again.
+        SetPlayer(-1);
     }
 
     /// <summary>
