@@ -46,7 +46,8 @@ public static class GameScene
 
         var theBackdrop = Root("Backdrop", 0);
         theBackdrop.AddComponent<SpriteRenderer>().enabled = false;
-        theBackdrop.AddComponent<BackDropManager>().itsSpriteProvider = theSpriteProvider;
+        var theBackDropManager = theBackdrop.AddComponent<BackDropManager>();
+        theBackDropManager.itsSpriteProvider = theSpriteProvider;
 
         var theFieldGuard = Area(Root("FieldGuard", 0), 7.7f, 4.9f);
         theFieldGuard.AddComponent<Image>().color = new Color(0, 0, 0, 0);
@@ -134,7 +135,7 @@ public static class GameScene
         Set(theGameMaster, "itsFieldGuard", theFieldGuard);
         Set(theGameMaster, "itsHelp", theHelp);
         Set(theGameMaster, "itsBanner", theBanner);
-        Set(theGameMaster, "itsBackdrop", theBackdrop.GetComponent<BackDropManager>());
+        Set(theGameMaster, "itsBackdrop", theBackDropManager);
         Set(theGameMaster, "itsMarginFader", theMarginFader);
 
         foreach (var theRoot in new[] { theCamera, theEventSystem, theMaster, theBackdrop, theSubConsole, theConsole })

@@ -63,8 +63,9 @@ public class GameTests : Play
         var (theFirst, theSecond) = Miss(thePair);
         Do($"click {theFirst}", $"click {theSecond}");
         Assert.Contains("sound fail", Do("wait 1"));
-        Assert.Contains($"GameCell_{theFirst:D2}: {itsBack}", Do("show"));
-        Assert.Contains("PlayerPanel1: no sprite colour (0, 0, 102)", Do("show"));
+        var theView = Do("show");
+        Assert.Contains($"GameCell_{theFirst:D2}: {itsBack}", theView);
+        Assert.Contains("PlayerPanel1: no sprite colour (0, 0, 102)", theView);
     }
 
     [Fact]
@@ -128,8 +129,9 @@ public class GameTests : Play
         Do("open CardTypeDropdown", "pick 1");
         Assert.Same(theFace, Face(1));
         Start();
-        Assert.Contains("Backdrop: design2", Do("show"));
-        Assert.Contains("CardTypeDropdown: [Design 2]", Do("show"));
+        var theView = Do("show");
+        Assert.Contains("Backdrop: design2", theView);
+        Assert.Contains("CardTypeDropdown: [Design 2]", theView);
         Assert.Contains("JokerImage: design2 (1666, 860)", Do("press HelpButton", "show"));
     }
 
