@@ -44,15 +44,16 @@ public class AudioVolumeSettingSd : MonoBehaviour
     {
         if (isOperationAvail)
         {
-            // The first change starts the test sound with a 0.25 second fade in; later changes
-            // only move the target.
+            // The first change starts the test sound with a 0.25 second fade in; each change moves
+            // the target and restarts the sequence, so that a change in its closing pause is kept.
+            itsTargetPosition = theValue;
             if (!isAudioTestOn)
             {
                 itsLoopAudio.PlayAudio(0.25f);
                 isAudioTestOn = true;
-                StartCoroutine("AudioTestSequence");
             }
-            itsTargetPosition = theValue;
+            StopCoroutine("AudioTestSequence");
+            StartCoroutine("AudioTestSequence");
             itsAudioVolumeDisplay.text = Mathf.RoundToInt(theValue / 10).ToString();
         }
     }

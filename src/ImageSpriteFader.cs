@@ -27,6 +27,7 @@ public class ImageSpriteFader : MonoBehaviour
         itsColor.a = 0;
         itsImage.color = itsColor;
         itsImage.enabled = true;
+        StopCoroutine("FadeOutSequence");
         StartCoroutine("FadeInSequence");
     }
 
@@ -60,6 +61,7 @@ public class ImageSpriteFader : MonoBehaviour
         itsDoneSignal = theDoneSignal;
         itsColor.a = 1;
         itsImage.color = itsColor;
+        StopCoroutine("FadeInSequence");
         StartCoroutine("FadeOutSequence");
     }
 

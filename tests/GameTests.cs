@@ -138,7 +138,9 @@ public class GameTests : Play
     [Fact]
     public void VolumeEasesToTheSliderWithTheTestSoundAndIsKept()
     {
-        Assert.Contains("sound test", Do("slide 500"));
+        Assert.Contains("sound test", Do("slide 1000"));
+        // The second slide comes in the pause after the volume has caught up.
+        Do("wait 0.1", "slide 500");
         Assert.Equal("50", Get<Text>("VolumeDisplay").text);
         Do("wait 0.3");
         Assert.InRange(AudioListener.volume, 0.085f, 0.095f);

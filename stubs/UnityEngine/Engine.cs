@@ -151,18 +151,21 @@ namespace UnityEngine
         /// <summary>
         /// Runs the coroutine at once to its first yield.
         /// </summary>
-        internal static void StartRoutine(MonoBehaviour theOwner, IEnumerator theBody)
+        internal static void StartRoutine(MonoBehaviour theOwner, IEnumerator theBody, string theMethod = null)
         {
-            var theRoutine = new Routine { itsOwner = theOwner, itsBody = theBody };
+            var theRoutine = new Routine { itsOwner = theOwner, itsBody = theBody, itsMethod = theMethod };
             itsRoutines.Add(theRoutine);
             theRoutine.Step();
         }
 
-        internal static void StopRoutines(Func<MonoBehaviour, bool> theTest)
+        /// <summary>
+        /// With a method name, only the coroutines started by that name.
+        /// </summary>
+        internal static void StopRoutines(Func<MonoBehaviour, bool> theTest, string theMethod = null)
         {
             foreach (var theRoutine in itsRoutines)
             {
-                if (theTest(theRoutine.itsOwner)) theRoutine.itsDone = true;
+                if (theTest(theRoutine.itsOwner) && (theMethod == null || theRoutine.itsMethod == theMethod)) theRoutine.itsDone = true;
             }
         }
 
@@ -189,6 +192,7 @@ namespace UnityEngine
         {
             internal MonoBehaviour itsOwner;
             internal IEnumerator itsBody;
+            internal string itsMethod;
             internal bool itsDone;
             object itsWait;
             double itsSince;

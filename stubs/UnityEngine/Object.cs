@@ -304,7 +304,12 @@ namespace UnityEngine
 
         public void StartCoroutine(string theMethod, object theValue = null)
         {
-            Engine.StartRoutine(this, (IEnumerator)Engine.Call(this, theMethod, theValue));
+            Engine.StartRoutine(this, (IEnumerator)Engine.Call(this, theMethod, theValue), theMethod);
+        }
+
+        public void StopCoroutine(string theMethod)
+        {
+            Engine.StopRoutines(theOwner => theOwner == this, theMethod);
         }
 
         public void StopAllCoroutines()
