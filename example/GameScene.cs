@@ -99,9 +99,7 @@ public static class GameScene
         (theSlider.maxValue, theSlider.interactable) = (1000, false);
         theSlider.onValueChanged.AddListener(theVolumeSetting.ChangeAudioVolume);
         Set(theVolumeSetting, "itsAudioVolumeSlider", theSlider);
-        var theVolumeDisplay = Child(theConsole, "VolumeDisplay");
-        theVolumeDisplay.AddComponent<Text>();
-        Set(theVolumeSetting, "itsAudioVolumeDisplay", theVolumeDisplay.AddComponent<TextProxy>());
+        Set(theVolumeSetting, "itsAudioVolumeDisplay", Child(theConsole, "VolumeDisplay").AddComponent<Text>());
         theScreenSize.itsDropdown = Choice(theConsole, "ScreenSizeDropdown", theGuardAction, "896 x 640", "1120 x 800", "1344 x 960");
         theScreenSize.itsDropdown.onValueChanged.AddListener(theScreenSize.ScreenSizeChanged);
 

@@ -10,7 +10,7 @@ public class AudioVolumeSettingSd : MonoBehaviour
 {
     [SerializeField] private Slider itsAudioVolumeSlider;
     [SerializeField] private bool isSelfAvail;
-    [SerializeField] private TextProxy itsAudioVolumeDisplay;
+    [SerializeField] private Text itsAudioVolumeDisplay;
     private AudioVolumeManager itsAudioVolumeManager;
     private LoopAudio itsLoopAudio;
     private float itsTargetPosition;
