@@ -274,9 +274,9 @@ public class GameMasterController : MonoBehaviour
     void AiPlayer(int thePlayerLevel)
     {
         int[] theLocalEvalTable = new int[53];
-        int[] theSeqrchTable = new int[53];
+        int[] theSearchTable = new int[53];
 
-        int theSeqrchCounter = 0;
+        int theSearchCounter = 0;
 
         // Preference goes to cells rated 1, then 0, and only then to cells rated -1.
         MakeEvalTable(theLocalEvalTable, itsScopeTable[itsPlayerTable[itsCurrentPlayer]]);
@@ -285,41 +285,41 @@ public class GameMasterController : MonoBehaviour
         {
             if (0 < theLocalEvalTable[theI])
             {
-                theSeqrchTable[theSeqrchCounter] = theI;
+                theSearchTable[theSearchCounter] = theI;
 
-                theSeqrchCounter++;
+                theSearchCounter++;
             }
         }
 
-        if (theSeqrchCounter == 0)
+        if (theSearchCounter == 0)
         {
             for (int theI = 0; theI < 53; theI++)
             {
                 if (theLocalEvalTable[theI] == 0)
                 {
-                    theSeqrchTable[theSeqrchCounter] = theI;
+                    theSearchTable[theSearchCounter] = theI;
 
-                    theSeqrchCounter++;
+                    theSearchCounter++;
                 }
             }
         }
 
-        if (theSeqrchCounter == 0)
+        if (theSearchCounter == 0)
         {
             for (int theI = 0; theI < 53; theI++)
             {
                 if (theLocalEvalTable[theI] == -1)
                 {
-                    theSeqrchTable[theSeqrchCounter] = theI;
+                    theSearchTable[theSearchCounter] = theI;
 
-                    theSeqrchCounter++;
+                    theSearchCounter++;
                 }
             }
         }
 
-        if (0 < theSeqrchCounter)
+        if (0 < theSearchCounter)
         {
-            int theTargetCell = theSeqrchTable[Random.Range(0, theSeqrchCounter)];
+            int theTargetCell = theSearchTable[Random.Range(0, theSearchCounter)];
 
             StartCoroutine("AiPlayerSequence", theTargetCell);
         }
