@@ -279,7 +279,7 @@ public class GameMasterController : MonoBehaviour
         int theSearchCounter = 0;
 
         // Preference goes to cells rated 1, then 0, and only then to cells rated -1.
-        MakeEvalTable(theLocalEvalTable, itsScopeTable[itsPlayerTable[itsCurrentPlayer]]);
+        MakeEvalTable(theLocalEvalTable, itsScopeTable[thePlayerLevel]);
 
         for (int theI = 0; theI < 53; theI++)
         {
