@@ -13,7 +13,7 @@ public class GameCellController : MonoBehaviour
     /// <summary>
     /// -1 in suit and number marks an empty cell.
     /// </summary>
-    int itsSuite = -1;
+    int itsSuit = -1;
     int itsNumber = -1;
 
     int itsCellIndex;
@@ -38,14 +38,14 @@ public class GameCellController : MonoBehaviour
         itsBackSprite = itsSpriteProvider.GetCardBack();
     }
 
-    public void PlaceCard(int theSuite, int theNumber)
+    public void PlaceCard(int theSuit, int theNumber)
     {
-        itsSuite = theSuite;
+        itsSuit = theSuit;
         itsNumber = theNumber;
 
         itsRenderer.sprite = itsBackSprite;
 
-        itsFaceSprite = itsSpriteProvider.GetCardFace(itsSuite, itsNumber);
+        itsFaceSprite = itsSpriteProvider.GetCardFace(itsSuit, itsNumber);
 
         // Target type 1 makes the cell clickable and 0 makes it ignore clicks; every state change
         // below keeps this in step with the status.
@@ -56,7 +56,7 @@ public class GameCellController : MonoBehaviour
 
     public void RemoveCard()
     {
-        itsSuite = -1;
+        itsSuit = -1;
         itsNumber = -1;
 
         itsRenderer.sprite = null;
@@ -120,7 +120,7 @@ public class GameCellController : MonoBehaviour
         // Empty cells hold suit -1 and must not ask the provider for a face.
         if (itsStatus != enumCellStatus.VAC)
         {
-            itsFaceSprite = itsSpriteProvider.GetCardFace(itsSuite, itsNumber);
+            itsFaceSprite = itsSpriteProvider.GetCardFace(itsSuit, itsNumber);
 
             itsRenderer.sprite = (itsStatus == enumCellStatus.OPEN) ? itsFaceSprite : itsBackSprite;
         }

@@ -203,11 +203,11 @@ public class GameMasterController : MonoBehaviour
 
         for (int theI = 0; theI < 53; theI++)
         {
-            (int theSuite, int theNumber) = itsCardTable[itsShuffleTable[theI]];
-            itsGameCell[theI].PlaceCard(theSuite, theNumber);
+            (int theSuit, int theNumber) = itsCardTable[itsShuffleTable[theI]];
+            itsGameCell[theI].PlaceCard(theSuit, theNumber);
 
             // A joker is stored as -1, which TestNumber treats as matching anything.
-            itsNumberTable[theI] = (theSuite < 4) ? theNumber : -1;
+            itsNumberTable[theI] = (theSuit < 4) ? theNumber : -1;
             itsOpenTable[theI] = -9999999; // 小さい値にしておかないと先行プレイヤーが絶対に不利となる筈
             itsPresenceTable[theI] = true;
 
@@ -360,10 +360,10 @@ public class GameMasterController : MonoBehaviour
 
             itsOpenCell2 = theOpenIndex;
 
-            (int theSuite1, int theNumber1) = itsCardTable[itsShuffleTable[itsOpenCell1]];
-            (int theSuite2, int theNumber2) = itsCardTable[itsShuffleTable[itsOpenCell2]];
+            (int theSuit1, int theNumber1) = itsCardTable[itsShuffleTable[itsOpenCell1]];
+            (int theSuit2, int theNumber2) = itsCardTable[itsShuffleTable[itsOpenCell2]];
 
-            if (theSuite1 < 4 && theSuite2 < 4)
+            if (theSuit1 < 4 && theSuit2 < 4)
             {
                 if (theNumber1 == theNumber2)
                 {

@@ -53,7 +53,7 @@ public abstract class Play
     {
         var theController = Get<GameCellController>($"GameCell_{theCell:D2}");
         int Field(string theName) => (int)typeof(GameCellController).GetField(theName, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(theController);
-        return Field("itsSuite") == 4 ? -1 : Field("itsNumber");
+        return Field("itsSuit") == 4 ? -1 : Field("itsNumber");
     }
 
     /// <summary>
