@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// One test a job, played from the example's scene.
+/// One test for each thing a player does, played from the example's scene.
 /// </summary>
 public class GameTests : Play
 {

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// The rules that the jobs rest on, and the calls that the scene does not make.
+/// The rules that play rests on, and the calls that the scene does not make.
 /// </summary>
 public class RuleTests : Play
 {
